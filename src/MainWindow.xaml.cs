@@ -43,6 +43,7 @@ namespace STA2
 
 			_view.CurrentChanged += new EventHandler(OnCurrentItemChanged);
 			_view.VideoOpended += new EventHandler(OnVideoOpended);
+			this.CommandBindings.AddRange(CommandHelper.GetCommands(_view));
 		}
 
 		void OnVideoOpended(object sender, EventArgs e)
@@ -84,7 +85,7 @@ namespace STA2
 			};
 
 			chooser.SetPropertiesFromObject(this.SourceBox);
-			chooser.PreviewSampleText = this.SourceBox.SelectedText ?? "Sample Preview Text";
+			chooser.PreviewSampleText = string.IsNullOrEmpty(this.SourceBox.SelectedText) ? "Sample Preview Text" : this.SourceBox.SelectedText;
 
 			if (chooser.ShowDialog() == true)
 			{

@@ -61,7 +61,7 @@ namespace STA2
 		static string FormatTimeSpan(TimeSpan ts)
 		{
 			return
-				string.Format("{0:00}:{1:00}:{2:00},{3:000###}",
+				string.Format("{0:00}:{1:00}:{2:00},{3:000}",
 					ts.Hours, ts.Minutes, ts.Seconds, ts.Milliseconds);
 		}
 
