@@ -57,9 +57,7 @@ namespace FontChooser
 			if (WeightList.SelectedItem != null)
 				obj.SetValue(TextElement.FontWeightProperty, WeightList.SelectedItem);
 
-			if (_fontStretch != null)
-				obj.SetValue(TextElement.FontStretchProperty, _fontStretch);
-
+			obj.SetValue(TextElement.FontStretchProperty, _fontStretch);
 			obj.SetValue(TextElement.FontSizeProperty, _fontSize);
 		}
 
