@@ -11,7 +11,7 @@ namespace FontChooser
 	public partial class FontChooser : Window
 	{
 		double _fontSize;
-		object _fontStretch;
+		FontStretch _fontStretch;
 
 		public FontChooser()
 		{
@@ -42,8 +42,8 @@ namespace FontChooser
 			StyleList.SelectedItem = obj.GetValue(TextElement.FontStyleProperty);
 			WeightList.SelectedItem = obj.GetValue(TextElement.FontWeightProperty);
 			SizeBox.Text = obj.GetValue(TextElement.FontSizeProperty).ToString();
-			_fontStretch = obj.GetValue(TextElement.FontStretchProperty);
-			Preview.FontStretch = (FontStretch)_fontStretch;
+			_fontStretch = (FontStretch)obj.GetValue(TextElement.FontStretchProperty);
+			Preview.FontStretch = _fontStretch;
 		}
 
 		public void ApplyPropertiesToObject(DependencyObject obj)
