@@ -133,7 +133,7 @@ namespace STA2
 
                 TranslatedFileName = null;
 
-                FireStatusUpdate(string.Format("Searching for matching video.."));
+                FireStatusUpdate("Searching for matching video..");
                 var textToFind = dlg.FileName;
 
                 while(!textToFind.EndsWith("."))
@@ -147,9 +147,9 @@ namespace STA2
 
                     if (File.Exists(fileName))
                     {
-                        FireStatusUpdate(string.Format("Matching video found"));
+                        FireStatusUpdate("Matching video found");
                         DoOpenVideo(fileName);
-                        FireStatusUpdate(string.Format("Matching video loaded"));
+                        FireStatusUpdate("Matching video loaded");
                         return;
                     }
                     FireStatusUpdate("No matching video found");
@@ -164,11 +164,7 @@ namespace STA2
             var dlgResult = dlg.ShowDialog(Application.Current.MainWindow);
             if (dlgResult != null && dlgResult.Value)
             {
-                var fileName = dlg.FileName;
-                
-                DoOpenVideo(fileName);
-
-               
+                DoOpenVideo(dlg.FileName);
             }
         }
         #endregion
